@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welvidor.GlobalEntities;
+using Welvidor.PluginService;
+using Brarania.BusinessLayerEntities;
+
+namespace Brarania.BusinessLayerLogic
+{
+    /// <summary>
+    /// Service class for internal use only
+    /// Service is an abstraction layer of QPD communication implementation
+    /// </summary>
+    public class DeviceService
+    {
+        /// <summary>
+        /// Instance of QPD service
+        /// </summary>
+        public readonly QpdService QpdServiceImpl;
+
+
+
+        public IErrorHandler m_ErrorHandler;
+
+
+        public DeviceService(IErrorHandler errHandler)
+        {
+            m_ErrorHandler = errHandler;
+            QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
+                    "MagiCAD plugin for BraraniaTemps");
+        }
+
+        /// <summary>
+        /// Returns all devices in as IE Devices from QPD
+        /// </summary>
+        public List<DeviceInfo> GetAllDeviceFamilies(eAirSide airside)
+        {
+            var ret =  QpdServiceImpl.GetAllOfType<DeviceInfo, ProductItem>(
+                 GetallDeviceQpdFamilies(airside),
+                 m_skipAccessories: false);
+
+            // Airside is not supplied by the QPD data, so it is stamped onto every family from the
+            // query argument.
+            ret.ForEach(item => item.Airside = airside);
+
+            return ret;
+        }
+
+        public List<DeviceInfo> GetAllDeviceSizesForFamily(DeviceInfo family)
+        {
+            var ret = QpdServiceImpl.GetAllOfType<DeviceInfo, ProductSize>(GetAllQpdProductSizes(family.QpdServerID), false);
+            // Sizes inherit the airside of their family, so later code keeps the primary or
+            // secondary distinction.
+            ret.ForEach(item => item.Airside = family.Airside);
+            return ret;
+        }
+
+        /// <summary>
+        /// Calls the qpd server for all available device families from QPD datbase. This method returns qpd classes
+        /// </summary>
+        private List<ProductItem> GetallDeviceQpdFamilies(eAirSide airside)
+        {
+            var qpdMan = new QpdProductManager("Brarania");
+
+            // Any airside other than Primary falls to the LT_DEVICE_E class.
+            partClassId neededPartClassID = 
+                                        airside == eAirSide.Primary ? partClassId.LT_DEVICE_P : partClassId.LT_DEVICE_E;
+            // The "as" cast yields null for a category of another type, and reading PartClassID on
+            // it then throws.
+            var ret = qpdMan.GetProductFamilies(cat => (cat as ProductCategory).PartClassID ==
+                                                       neededPartClassID);
+
+            // Removes every family whose ID contains this literal text, compared exactly. The *
+            // and + characters are plain characters here, not wildcards.
+            ret = ret.Where(product => !product.ID.Contains("Exhaust spigot *+*-*")).ToList();
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Get all balancing devices belonging in one family (from QpdProductSIZES). This method returns qpd classes
+        /// </summary>
+        public List<ProductSize> GetAllQpdProductSizes(string pFamilyId)
+        {
+            var qpdMan = new QpdProductManager("Brarania");
+            return qpdMan.GetProductSizes(pFamilyId);
+        }
+
+        public void GetQAttribute(DeviceInfo device, string desc)
+        {
+            var qpdMan = new QpdProductManager("Brarania");
+            qpdMan.GetQattribute(device.QpdServerID, device.ProductCode, desc);
+        }
+    }
+}

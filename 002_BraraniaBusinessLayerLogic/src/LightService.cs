@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Welvidor.GlobalEntities;
+using Welvidor.PluginService;
+using Brarania.BusinessLayerEntities;
+
+
+
+namespace Brarania.BusinessLayerLogic
+{
+    /// <summary>
+    /// Service class for internal use only
+    /// Service is an abstraction layer of QPD communication implementation
+    /// </summary>
+    public class LightService
+	{
+		/// <summary>
+		/// Instance of QPD service
+		/// </summary>
+		public readonly QpdService QpdServiceImpl;
+
+        public IErrorHandler m_ErrorHandler;
+
+        public LightService(IErrorHandler errHandler)
+        {
+            m_ErrorHandler = errHandler;
+            QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
+                    "MagiCAD plugin for BraraniaTemps");
+        }
+        
+		/// <summary>
+		/// Returns all lights as Light Complex objects from QPD
+		/// </summary>
+        public List<Light> GetAllLights()
+        {
+            var ret = QpdServiceImpl.GetAllOfType<Light, ProductSize>(GetAllLightProductSizes(), m_skipAccessories: false);
+            return ret;
+        }
+
+		/// <summary>
+		/// Calls the qpd server for all available lights from QPD datbase. This method returns qpd classes
+		/// </summary>
+        public List<ProductSize> GetAllLightProductSizes()
+        {
+            var qpdMan = new QpdProductManager("Brarania");
+
+            // The category filter requires Type Family before casting to ProductCategory. The
+            // family filter uses a direct cast, which throws for an item of another type. Both
+            // text matches are case-sensitive.
+            var allLight = qpdMan.GetProductFamilies(e => e.Type == ItemType.Family && (e as ProductCategory).Description.Contains("Luminaire"),
+                e => ((ProductFamily) e).ProductCode.Contains("Lamp"));
+
+            var qPdProductSizes = new List<ProductSize>();
+            foreach (var lightFamily in allLight)
+            {   
+                // Each size found becomes one Light in GetAllLights.
+                qPdProductSizes.AddRange(qpdMan.GetProductSizes(lightFamily as ProductFamily));
+            }
+
+            return qPdProductSizes;
+        }
+
+        public void GetQAttribute(Light light)
+        {
+            var qpdMan = new QpdProductManager("Brarania");
+            // The result of this call is discarded.
+            qpdMan.GetQattribute(light.QpdServerID, light.ProductCode, "Dimensions");
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.ComponentModel.Composition;
+using Welvidor.GlobalEntities;
+
+namespace Welvidor.PluginService
+{
+    public class MagiCom
+    {
+        private static IMagiCom INSTANCE=null;
+        private static object lockobject = new object();
+        
+        /// <summary>
+        /// This is a double-checked lazy singleton. Each later call also pings the instance under
+        /// the lock.
+        /// </summary>
+        public static IMagiCom GetInstance()
+        {
+            if (INSTANCE == null)
+            {
+                lock (lockobject)
+                {
+                    if (INSTANCE == null)
+                    {
+                        var myself = new MagiCom();
+                        AutocadConnectionCreator.InitializeMagiCom(myself);
+                        INSTANCE = myself.ComIns;
+                    }
+                }
+            }
+            else
+            {
+                lock (lockobject)
+                {
+                    try
+                    {
+                        int version = INSTANCE.GetVersion();
+                        // A version of 0 drops the instance, so the next call reconnects. This
+                        // call returns null.
+                        if (version== 0)
+                            INSTANCE = null;
+                    }
+                    catch (Exception)
+                    {
+                        // A failed ping drops the instance and reconnects at once. The lock is
+                        // re-entrant, so the recursive call does not deadlock.
+                        INSTANCE = null;
+        
+                        // Hae itse MagiCOM uudelleen ajamalla GetInstance
+                        INSTANCE = GetInstance();
+                    }
+                }
+            }
+            return INSTANCE;
+        }
+
+        /// <summary>
+        /// MEF fills this during InitializeMagiCom through ComposeParts.
+        /// </summary>
+        [Import(typeof(IMagiCom))]
+        public IMagiCom ComIns;
+    }
+}
