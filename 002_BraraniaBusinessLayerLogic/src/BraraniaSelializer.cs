@@ -37,7 +37,7 @@ namespace Brarania.BusinessLayerLogic
         public static Dictionary<ProductTypes, Type> FiletypeToType = new Dictionary<ProductTypes, Type>
         {
             {ProductTypes.Hood,typeof(Hood)},
-            {ProductTypes.Device,typeof(DeviceInfo)},
+            {ProductTypes.DeviceInfo,typeof(DeviceInfo)},
             {ProductTypes.Light,typeof(Light)}
         };
         
@@ -45,7 +45,7 @@ namespace Brarania.BusinessLayerLogic
         public static Dictionary<Type, ProductTypes> TypeToFiletype = new Dictionary<Type, ProductTypes>
         {
             {typeof(Hood),ProductTypes.Hood},
-            {typeof(DeviceInfo),ProductTypes.Device},
+            {typeof(DeviceInfo),ProductTypes.DeviceInfo},
             {typeof(Light),ProductTypes.Light}
         };
 
@@ -98,7 +98,7 @@ namespace Brarania.BusinessLayerLogic
                     return (T) (object)Welvidor.PluginService.JsonHelper.JsonDeserialize<Hood>(serializedData);
 
                 }
-                else if(ObjType == ProductTypes.Device.ToString())
+                else if(ObjType == ProductTypes.DeviceInfo.ToString())
                 {
                     return (T)(object)Welvidor.PluginService.JsonHelper.JsonDeserialize<DeviceInfo>(serializedData);
                 }

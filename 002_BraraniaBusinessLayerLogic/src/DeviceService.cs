@@ -49,8 +49,8 @@ namespace Brarania.BusinessLayerLogic
         public List<DeviceInfo> GetAllDeviceSizesForFamily(DeviceInfo family)
         {
             var ret = QpdServiceImpl.GetAllOfType<DeviceInfo, ProductSize>(GetAllQpdProductSizes(family.QpdServerID), false);
-            // Sizes inherit the airside of their family, so later code keeps the primary or
-            // secondary distinction.
+            // Sizes inherit the airside of their family, so later code keeps the supply or
+            // extract distinction.
             ret.ForEach(item => item.Airside = family.Airside);
             return ret;
         }
@@ -62,9 +62,9 @@ namespace Brarania.BusinessLayerLogic
         {
             var qpdMan = new QpdProductManager("Brarania");
 
-            // Any airside other than Primary falls to the LT_DEVICE_E class.
+            // Any airside other than Supply falls to the extract device class.
             partClassId neededPartClassID = 
-                                        airside == eAirSide.Primary ? partClassId.LT_DEVICE_P : partClassId.LT_DEVICE_E;
+                                        airside == eAirSide.Supply ? partClassId.pcdAirSupplyDevice : partClassId.pcdAirExctractDevice;
             // The "as" cast yields null for a category of another type, and reading PartClassID on
             // it then throws.
             var ret = qpdMan.GetProductFamilies(cat => (cat as ProductCategory).PartClassID ==

@@ -45,10 +45,10 @@ namespace Brarania.BusinessLayerLogic
         {
             var qpdMan = new QpdProductManager("Brarania");
 
-            // The category filter requires Type Family before casting to ProductCategory. The
+            // The category filter requires Type ProductClass before casting to ProductCategory. The
             // family filter uses a direct cast, which throws for an item of another type. Both
             // text matches are case-sensitive.
-            var allLight = qpdMan.GetProductFamilies(e => e.Type == ItemType.Family && (e as ProductCategory).Description.Contains("Luminaire"),
+            var allLight = qpdMan.GetProductFamilies(e => e.Type == ItemType.ProductClass && (e as ProductCategory).Description.Contains("Luminaire"),
                 e => ((ProductFamily) e).ProductCode.Contains("Lamp"));
 
             var qPdProductSizes = new List<ProductSize>();

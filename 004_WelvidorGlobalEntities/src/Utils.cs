@@ -3,7 +3,7 @@ using System.Reflection;
 
 namespace Welvidor.GlobalEntities
 {
-    public class Utils
+    public static class Utils
     {
 
         /// <summary>
@@ -12,7 +12,7 @@ namespace Welvidor.GlobalEntities
         /// <typeparam name="T"></typeparam>
         /// <param name="obj"></param>
         /// <returns></returns>
-        public static T DeepClone<T>(T obj)
+        public static T DeepClone<T>(this T obj)
         {
             using (var ms = new System.IO.MemoryStream())
             {

@@ -281,7 +281,7 @@ namespace Welvidor.PluginService
                 {
                     ID = Node.id,
                     Description = Node.desc,
-                    Type = Node.isDiscipline() ? ItemType.Discipline : Node.isDatabase() ? ItemType.Manufacturer : Node.isProductGroup() ? ItemType.ProductGroup : Node.isProductClass() ? ItemType.ProductClass : ItemType.Unkown,
+                    Type = Node.isDiscipline() ? ItemType.Discipline : Node.isDatabase() ? ItemType.Manufacturer : Node.isProductGroup() ? ItemType.ProductGroup : Node.isProductClass() ? ItemType.ProductClass : ItemType.Unknown,
                     PartClassID = Node.pcId()
                 };
 

@@ -48,7 +48,7 @@ namespace Welvidor.PluginService
         /// the default partClassId as text. With getQPDParams the parameters are fetched from the
         /// server one item at a time.
         /// </summary>
-        public List<T> GetAllOfType<T, U>(List<U> QpdProducts, bool drawPicture = false, bool getQPDParams = true)
+        public List<T> GetAllOfType<T, U>(List<U> QpdProducts, bool m_skipAccessories = false, bool getQPDParams = true)
             where T : IQpdProduct, new()
             where U : ProductItem
         {
