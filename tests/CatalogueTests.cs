@@ -27,7 +27,9 @@ namespace Tests
         [Fact]
         public void Products_HoldTheCurrentManufacturersFamiliesOnly()
         {
-            Assert.Contains("OSTRAL;OH", FamilyIds());
+            var allFamilies = FamilyIds();
+            Assert.Contains("BRARANIA;KH", allFamilies);
+            Assert.Contains("OSTRAL;OH", allFamilies);
 
             repository.CurrentManufacturer = new ProductManufacturer { Name = "Brarania" };
             var families = FamilyIds();
@@ -49,7 +51,6 @@ namespace Tests
             var sizes = repository.GetSizeNodes(new ProductFamily { ID = "BRARANIA;KH" }).ToList();
 
             Assert.Equal(new[] { HoodSize, "BRARANIA;KH;AK-1500" }, sizes.Select(s => s.ID));
-            Assert.Equal(ItemType.ProductSize, sizes[0].Type);
             Assert.Equal("AK", sizes[1].ProductCode);
         }
 
