@@ -12,10 +12,12 @@ namespace Tests
     public class CatalogueTests
     {
         private const string HoodSize = "BRARANIA;KH;KH-1200";
+        private readonly CatalogueFixture catalogue;
         private readonly QdbServerProductRepository repository;
 
         public CatalogueTests(CatalogueFixture catalogue)
         {
+            this.catalogue = catalogue;
             repository = new QdbServerProductRepository(catalogue.DatabaseDirectory);
         }
 
@@ -71,7 +73,7 @@ namespace Tests
         [Fact]
         public void ExportProductFamily_WritesTheFamilyInsideItsAncestors()
         {
-            var exporter = new QdpServerProductExporter(AppDomain.CurrentDomain.BaseDirectory);
+            var exporter = new QdpServerProductExporter(catalogue.DatabaseDirectory);
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(folder);
 
