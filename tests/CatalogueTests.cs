@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -45,6 +46,8 @@ namespace Tests
         public void Manufacturers_ListEachDatabaseOnce()
         {
             Assert.Equal(new[] { "Brarania", "Ostral" }, repository.Manufacturers.Select(m => m.Name).OrderBy(n => n));
+            Assert.Single(new HashSet<ProductItem> { new ProductFamily(), new ProductFamily() });
+            Assert.Single(new HashSet<ProductManufacturer> { new ProductManufacturer(), new ProductManufacturer() });
         }
 
         [Fact]

@@ -79,6 +79,18 @@ namespace Tests
             magiCom.Attributes["/Part/Package/PartList"] = "2C 1A 3B";
             Assert.Equal(new[] { "1A", "2C", "3B" }, MagiComAttributeUtils.GetPackageList("1A"));
             Assert.Equal("A B", MagiComAttributeUtils.GetPartListString(new SortedSet<string> { "", "A", "B" }));
+
+            magiCom.Attributes["/Part/Width"] = "1.5";
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, MagiComAttributeUtils.GetPartAttribute<double>("1A", "/Part/Width"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -108,6 +120,10 @@ namespace Tests
 
             Assert.Equal("EWAPART_EXTRACT", MagiComCommonUtils.GetTypeDefineByQPDClassName("dExtractType"));
             Assert.Throws<ArgumentException>(() => MagiComCommonUtils.GetTypeDefineByQPDClassName("dHoodType"));
+
+            // A MagiCAD that reports version 0 is connected again at once, which fails where none runs.
+            magiCom.Version = 0;
+            Assert.ThrowsAny<Exception>(() => MagiCom.GetInstance());
         }
     }
 }

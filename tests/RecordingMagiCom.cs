@@ -14,6 +14,7 @@ namespace Tests
         public readonly List<string> Calls = new List<string>();
         public readonly Dictionary<string, string> Attributes = new Dictionary<string, string>();
         public bool FailReads;
+        public int Version = 1;
 
         public static RecordingMagiCom Install()
         {
@@ -34,7 +35,7 @@ namespace Tests
         public void SetBinVariableData(int IVar, int OffsetInBytes, string HexData) { Calls.Add("SetBinVariableData " + IVar + " " + OffsetInBytes + " " + HexData); }
         public void FreeBinVariable(int IVar) { Calls.Add("FreeBinVariable " + IVar); }
         public void ManageProductData(string XmlParams) { Calls.Add(XmlParams); }
-        public int GetVersion() { return 1; }
+        public int GetVersion() { return Version; }
         public bool IsLoaded() { return true; }
 
         public void Calculate(string XmlParams) { throw new NotImplementedException(); }

@@ -26,8 +26,8 @@ namespace Brarania.BusinessLayerEntities
 
         /// <summary>
         /// Every added error is logged at Error level, and any CustomException with a message is
-        /// also shown in a message box. Entries are then removed from Errors by their index in a
-        /// snapshot taken under the lock.
+        /// also shown in a message box. Each entry of a snapshot taken under the lock is then removed
+        /// from the front of Errors, where it stands while the entries before it are gone.
         /// </summary>
         public void AddError(Exception error)
         {
@@ -45,12 +45,11 @@ namespace Brarania.BusinessLayerEntities
                         if (err.Message != string.Empty && err is CustomException)
                         {
                             MessageBox.Show(err.Message, AppConstants.ApplicationName);
-                            Errors.RemoveAt(errorCopy.IndexOf(err));
+                            Errors.RemoveAt(0);
                         }
-
-                        if (Errors.Count > errorCopy.IndexOf(err))
+                        else if (Errors.Count > 0)
                         {
-                            Errors.RemoveAt(errorCopy.IndexOf(err));
+                            Errors.RemoveAt(0);
                         }
                     }
 

@@ -112,7 +112,11 @@ namespace Brarania.BusinessLayerEntities
                     {
                         sb.Append(CalculateTotalAirflow(eAirSide.Supply));
                         sb.Append(" l/s");
-                        sb.Append("-");
+                        // The separator stands only before an extract airflow.
+                        if (CountNumberOfDevicesOfAirside(eAirSide.Extract) > 0)
+                        {
+                            sb.Append("-");
+                        }
                     }
 
                     if (CountNumberOfDevicesOfAirside(eAirSide.Extract) > 0)

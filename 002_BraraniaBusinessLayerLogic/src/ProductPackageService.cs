@@ -119,11 +119,11 @@ namespace Brarania.BusinessLayerLogic
 				    m_ErrorHandler.AddError(new Exception(string.Format(@"ProductPackageService::SaveToFile(): {0} objects saved to the file {1}", objFileStrs.Count, filePath)));
 				}
 			}
-			catch (Exception)
+			catch (Exception E)
 			{
-                // The original exception is replaced, so its details are lost, and the caller
-                // receives no failure signal.
-                m_ErrorHandler.AddError(new Exception(string.Format(@"File cannot be saved to {0}", filePath)));
+                // The original exception is logged, and the user is told that the file was not saved.
+                m_ErrorHandler.AddError(E);
+                m_ErrorHandler.AddError(new CustomException(string.Format(@"File cannot be saved to {0}", filePath)));
 			   
 			}
 		}

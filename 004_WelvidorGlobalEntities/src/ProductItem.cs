@@ -363,7 +363,9 @@ namespace Welvidor.GlobalEntities
         public override bool Equals(object obj)
         {
 
-            if (obj is ProductItem)
+            // A ProductManufacturer compares by Name and only with another one, so it is never
+            // equal to an item of another kind, in either order.
+            if (obj is ProductItem && !(obj is ProductManufacturer))
             {
                 ProductItem item = obj as ProductItem;
                 // Identity is the ID alone; code, type and children are ignored, so two items
@@ -402,11 +404,11 @@ namespace Welvidor.GlobalEntities
 
         /// <summary>
         /// Kept consistent with Equals, which compares by ID, so equal items land in the same hash
-        /// bucket.
+        /// bucket; items without an ID all hash to 0.
         /// </summary>
         public override int GetHashCode()
         {
-            return ID.GetHashCode();
+            return ID == null ? 0 : ID.GetHashCode();
         }
     }
 
@@ -430,11 +432,12 @@ namespace Welvidor.GlobalEntities
         }
 
         /// <summary>
-        /// Hashes Name so that it matches this class's Equals.
+        /// Hashes Name so that it matches this class's Equals; a manufacturer without a Name hashes
+        /// to 0.
         /// </summary>
         public override int GetHashCode()
         {
-            return Name.GetHashCode();
+            return Name == null ? 0 : Name.GetHashCode();
         }
     }
 

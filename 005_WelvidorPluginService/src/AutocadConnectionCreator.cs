@@ -62,8 +62,9 @@ namespace Welvidor.PluginService
                 // and obj keeps its imports unset.
                 if (!string.IsNullOrEmpty(_root))
                 {
-                    // LoadFile throws FileNotFoundException when the XML lists no file for this
-                    // version or bitness. That exception is reported as an unsupported version.
+                    // GetImplFilePath throws FileNotFoundException when the XML lists no file for
+                    // this version or bitness, and LoadFile when the listed file is missing. That
+                    // exception is reported as an unsupported version.
                     _catalog.Catalogs.Add(new AssemblyCatalog(System.Reflection.Assembly.LoadFile(_root)));
                     _container = new CompositionContainer(_catalog);
 
@@ -164,8 +165,12 @@ namespace Welvidor.PluginService
                 string installPath = InstallationInfo.GetInstance().GetInstallationDirectory();
 
 
-                // When no entry matched, this returns the install directory plus a trailing
-                // backslash, and loading that path fails later.
+                // When no entry matched, no file can be loaded, so the version is not supported.
+                if (importPartFromXml == null)
+                {
+                    throw new FileNotFoundException("No implementation is listed for " + Version + " in " + xmlFilePath, xmlFilePath);
+                }
+
                 return installPath + "\\" + importPartFromXml;
             }
 

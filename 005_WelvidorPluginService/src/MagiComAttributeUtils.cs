@@ -43,11 +43,11 @@ namespace Welvidor.PluginService
             string attrvalue = MagiCom.GetInstance().GetPartAtt(_handle, _name);            
             // TypeDescriptor returns a converter for nearly every type, so the default-value
             // branch is rarely reached. A failed conversion throws from ConvertFromString rather
-            // than falling back.
+            // than falling back. Numbers are read in the invariant culture, as they are written.
             TypeConverter converter = TypeDescriptor.GetConverter(typeof(T));
             if (converter != null)
             {
-                return (T)converter.ConvertFromString(attrvalue);
+                return (T)converter.ConvertFromString(null, System.Globalization.CultureInfo.InvariantCulture, attrvalue);
             }
             else if (_default_value != null)
             {
@@ -114,8 +114,14 @@ namespace Welvidor.PluginService
         public static void BinVariableSetData(int ivar, string filename)
         {
             var file = System.IO.File.OpenRead(filename);
-            BinVariableSetData(ivar, file);
-            file.Close();
+            try
+            {
+                BinVariableSetData(ivar, file);
+            }
+            finally
+            {
+                file.Close();
+            }
         }
 
         public static void BinVariableFree( int ivar )

@@ -128,10 +128,16 @@ namespace Welvidor.PluginService
 
             // The geometry passes through binary variable 1. It is filled, referenced from the
             // part and then freed, in that order, so the part reads the data before it is
-            // released.
+            // released. It is freed even when the part refuses it.
             MagiComAttributeUtils.BinVariableSetData(binvar, QModelStream);
-            MagiComAttributeUtils.SetPartAtt<int>(PartHandle, "/Part/Geometry/Source[0]/QModel/binvar", binvar);
-            MagiComAttributeUtils.BinVariableFree(binvar);
+            try
+            {
+                MagiComAttributeUtils.SetPartAtt<int>(PartHandle, "/Part/Geometry/Source[0]/QModel/binvar", binvar);
+            }
+            finally
+            {
+                MagiComAttributeUtils.BinVariableFree(binvar);
+            }
 
             // This check runs after the geometry is already set, so an empty Params throws with
             // the model already attached.

@@ -19,9 +19,8 @@ namespace Welvidor.PluginService
         /// </summary>
         public static void DisablePagiCADProjectFileAccessChecks()
         {
-             // The empty part name and the value 0 are passed exactly as shown. What they select
-             // inside MagiComAttributeUtils is not visible here.
-             MagiComAttributeUtils.SetPartAtt("", "/dwg/flag/noPrjFileAccessCheck", 0);
+             // The empty part name addresses the drawing root; the flag 1 turns the check off.
+             MagiComAttributeUtils.SetPartAtt("", "/dwg/flag/noPrjFileAccessCheck", 1);
         }
 
         /// <summary>

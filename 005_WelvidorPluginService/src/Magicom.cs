@@ -34,8 +34,7 @@ namespace Welvidor.PluginService
                     try
                     {
                         int version = INSTANCE.GetVersion();
-                        // A version of 0 drops the instance, so the next call reconnects. This
-                        // call returns null.
+                        // A version of 0 drops the instance, which is connected again below.
                         if (version== 0)
                             INSTANCE = null;
                     }
@@ -48,9 +47,16 @@ namespace Welvidor.PluginService
                         // Hae itse MagiCOM uudelleen ajamalla GetInstance
                         INSTANCE = GetInstance();
                     }
+
+                    if (INSTANCE == null)
+                        INSTANCE = GetInstance();
                 }
             }
-            return INSTANCE;
+            // Read under the lock, so a reconnect in another thread is never seen half done.
+            lock (lockobject)
+            {
+                return INSTANCE;
+            }
         }
 
         /// <summary>

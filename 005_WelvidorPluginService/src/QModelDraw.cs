@@ -7,8 +7,8 @@ namespace Welvidor.PluginService
     public class QModelDraw
     {
         /// <summary>
-        /// T must be string (a file path) or MemoryStream; anything else throws. viewD is not used
-        /// here. Default background is white and dimension text is always black.
+        /// T must be string (a file path) or MemoryStream; anything else throws. viewD sets the view
+        /// angle. Default background is white and dimension text is always black.
         /// </summary>
         public T CreatePNGFile<T>(ViewDirection viewD, C3dGeometry geometry, T result, string qpdParams, Int16 widht, Int16 height, bool showDimLines, Int16 r = 255, Int16 g = 255, Int16 b = 255)
         {
@@ -22,6 +22,8 @@ namespace Welvidor.PluginService
             {
                 geometry.setViewMode(viewMode.vm_image);
             }
+
+            setDirectionAndAdjustDimLines(geometry, viewD);
 
             geometry.setRenderBkgColor(r, g, b);
 
