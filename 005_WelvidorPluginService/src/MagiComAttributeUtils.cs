@@ -43,7 +43,7 @@ namespace Welvidor.PluginService
             string attrvalue = MagiCom.GetInstance().GetPartAtt(_handle, _name);            
             // TypeDescriptor returns a converter for nearly every type, so the default-value
             // branch is rarely reached. A failed conversion throws from ConvertFromString rather
-            // than falling back. Numbers are read in the invariant culture, as they are written.
+            // than falling back. Numbers are read in the invariant culture, whatever the user's locale.
             TypeConverter converter = TypeDescriptor.GetConverter(typeof(T));
             if (converter != null)
             {
