@@ -14,8 +14,8 @@ namespace Welvidor.MagiComImpl
 	[Export(typeof(IMagiCom))]
 	public class MagiComImpl : IMagiCom
 	{
-		private static readonly string MACICAD_COM_NAME = "MagiComSrv.MagiCAD";
-		private static readonly string ERR_MACICAD_NOT_LOADED = "MagiCAD is not loaded";
+		private static readonly string MAGICAD_COM_NAME = "MagiComSrv.MagiCAD";
+		private static readonly string ERR_MAGICAD_NOT_LOADED = "MagiCAD is not loaded";
 		private static bool LogEverything = false;
 		private static object lockobject = new object();
 		/// <summary>
@@ -28,7 +28,7 @@ namespace Welvidor.MagiComImpl
 		{
 			// Throws COMException when no instance is registered under this name. The reference is
 			// static, so each new instance replaces the object shared by all instances.
-			mc = Marshal.GetActiveObject(MACICAD_COM_NAME);
+			mc = Marshal.GetActiveObject(MAGICAD_COM_NAME);
 		}
 
 		public bool IsLoaded()
@@ -416,7 +416,7 @@ namespace Welvidor.MagiComImpl
 			{
 				// -1 is this class's own code, kept apart from codes returned by the automation
 				// interface.
-				ThrowAndLog(-1, ERR_MACICAD_NOT_LOADED);
+				ThrowAndLog(-1, ERR_MAGICAD_NOT_LOADED);
 			}
 		}
 

@@ -17,7 +17,7 @@ namespace Welvidor.PluginService
         /// If Naviswork create the MagiCAD project file from external application, MagiCAD does not check project file access.
         /// This method disables the such check.
         /// </summary>
-        public static void DisablePagiCADProjectFileAccessChecks()
+        public static void DisableMagiCADProjectFileAccessChecks()
         {
              // The empty part name addresses the drawing root; the flag 1 turns the check off.
              MagiComAttributeUtils.SetPartAtt("", "/dwg/flag/noPrjFileAccessCheck", 1);

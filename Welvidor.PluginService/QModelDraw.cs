@@ -10,7 +10,7 @@ namespace Welvidor.PluginService
         /// T must be string (a file path) or MemoryStream; anything else throws. viewD sets the view
         /// angle. Default background is white and dimension text is always black.
         /// </summary>
-        public T CreatePNGFile<T>(ViewDirection viewD, C3dGeometry geometry, T result, string qpdParams, Int16 widht, Int16 height, bool showDimLines, Int16 r = 255, Int16 g = 255, Int16 b = 255)
+        public T CreatePNGFile<T>(ViewDirection viewD, C3dGeometry geometry, T result, string qpdParams, Int16 width, Int16 height, bool showDimLines, Int16 r = 255, Int16 g = 255, Int16 b = 255)
         {
             geometry.setQmodelParameterSetValues(qpdParams);
 
@@ -33,7 +33,7 @@ namespace Welvidor.PluginService
 
             if (typeof(T) == typeof(string))
             {
-                pngSuccess = geometry.drawPng((string)(object)result, widht, height);
+                pngSuccess = geometry.drawPng((string)(object)result, width, height);
             }
 
             // This is a separate if, not an else: for string the else branch is skipped only
@@ -42,7 +42,7 @@ namespace Welvidor.PluginService
             {
                 MemoryStream ms = (MemoryStream)(object)result;
 
-                pngSuccess = geometry.drawPng(ref ms, widht, height);
+                pngSuccess = geometry.drawPng(ref ms, width, height);
             }
             else if (typeof(T) != typeof(MemoryStream) && typeof(T) != typeof(string))
             {

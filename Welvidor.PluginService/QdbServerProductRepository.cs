@@ -134,17 +134,17 @@ namespace Welvidor.PluginService
                 returnStreamOrFilePath = (T)(object)fileName;
             }
 
-            QModelDraw DrawOrDxfId = new QModelDraw();
+            QModelDraw qmodelDraw = new QModelDraw();
 
             if (IsPicture)
             {
                 //print png.
-                return DrawOrDxfId.CreatePNGFile(new ViewDirection(), MQPlus3dGeom, returnStreamOrFilePath, qpdParams, 800, 600, showDimLines, 255, 255, 255);       //width, height.
+                return qmodelDraw.CreatePNGFile(new ViewDirection(), MQPlus3dGeom, returnStreamOrFilePath, qpdParams, 800, 600, showDimLines, 255, 255, 255);       //width, height.
             }
             else
             {
                 //print dxf.
-                return (T)(object)DrawOrDxfId.CreateDXFFile(MQPlus3dGeom, fileName, qpdParams);
+                return (T)(object)qmodelDraw.CreateDXFFile(MQPlus3dGeom, fileName, qpdParams);
             }
         }
 

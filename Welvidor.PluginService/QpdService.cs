@@ -108,12 +108,12 @@ namespace Welvidor.PluginService
                         dynamic BlockObject = autocadUtils.GetBlockReferneceObject(Path.GetFileNameWithoutExtension(dxfFile));
 
 
-                        var serialized2 = Serializer.Serialize(obj as U);
+                        var serialized = Serializer.Serialize(obj as U);
 
                         //HACK: There is bug on some REST-api calls. It seems to corrupt some calls to another REST-backend.
                         //      When setting XData for newly inserted block, it takes much time to return the value. This cancels the progress.
                         //      -> Using dynamic seems to fix the issue.
-                        autocadUtils.SetXData(BlockObject, m_ApplicationName, "ExpData", serialized2);
+                        autocadUtils.SetXData(BlockObject, m_ApplicationName, "ExpData", serialized);
                     }
                     catch (Exception ex)
                     {
