@@ -35,8 +35,7 @@ namespace Brarania.BusinessLayerLogic
         public List<Hood> GetAllHoods()
         {
             // Each size becomes one Hood, so a family contributes as many hoods as it has sizes.
-            var ret = QpdServiceImpl.GetAllOfType<Hood, ProductSize>(GetAllHoodProductSizes(), m_skipAccessories: false);
-            return ret;
+            return QpdServiceImpl.GetAllOfType<Hood, ProductSize>(GetAllHoodProductSizes(), m_skipAccessories: false);
         }
 
         /// <summary>
@@ -45,9 +44,9 @@ namespace Brarania.BusinessLayerLogic
         public List<ProductSize> GetAllHoodProductSizes()
         {
             var qpdMan = new QpdProductManager("Brarania");
-            // Families need both part class 209 and a product code containing "HOOD". The match is
-            // case-sensitive.
-            var allHoods = qpdMan.GetProductFamilies(citem => (int)citem.PartClassID == 209,
+            // Families need both part class pcdOtherPart and a product code containing "HOOD". The
+            // match is case-sensitive.
+            var allHoods = qpdMan.GetProductFamilies(citem => citem.PartClassID == partClassId.pcdOtherPart,
                 fitem => (fitem as ProductFamily).ProductCode.Contains("HOOD"));
             var qPdProductSizes = new List<ProductSize>();
             foreach (var hoodFamily in allHoods)

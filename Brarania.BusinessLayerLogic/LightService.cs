@@ -34,8 +34,7 @@ namespace Brarania.BusinessLayerLogic
 		/// </summary>
         public List<Light> GetAllLights()
         {
-            var ret = QpdServiceImpl.GetAllOfType<Light, ProductSize>(GetAllLightProductSizes(), m_skipAccessories: false);
-            return ret;
+            return QpdServiceImpl.GetAllOfType<Light, ProductSize>(GetAllLightProductSizes(), m_skipAccessories: false);
         }
 
 		/// <summary>

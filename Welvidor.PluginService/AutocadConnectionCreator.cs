@@ -133,9 +133,7 @@ namespace Welvidor.PluginService
         {
             // Both branches of init read the version from the AutoCAD object, including the
             // MagiCom path.
-            object autocadObj = null;
-
-            autocadObj = Marshal.GetActiveObject("AutoCAD.Application");
+            object autocadObj = Marshal.GetActiveObject("AutoCAD.Application");
 
             if (autocadObj != null)
             {
@@ -183,12 +181,10 @@ namespace Welvidor.PluginService
         /// </summary>
         private static string ParseVersionStringToXmlNodeName(string version)
         {
-            string letter_R = "R";
-
             //take the characters before the first dot
             string result = new string(version.Take(version.IndexOf('.')).ToArray());
 
-            return letter_R + result;
+            return "R" + result;
         }
     }
 }

@@ -31,8 +31,7 @@ namespace Welvidor.PluginService
             // The target type is T, so the JSON must match T's data contract.
             DataContractJsonSerializer ser = new DataContractJsonSerializer(typeof(T));
             MemoryStream ms = new MemoryStream(Encoding.UTF8.GetBytes(jsonString));
-            T obj = (T)ser.ReadObject(ms);
-            return obj;
+            return (T)ser.ReadObject(ms);
         }
     }
 }

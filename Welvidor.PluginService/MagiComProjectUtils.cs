@@ -193,7 +193,7 @@ namespace Welvidor.PluginService
 
             // File-path variant with no symbol; the length of 0 and the null scaling method go
             // unused because no symbol element is written.
-            AddDeviceToMagiCADProject(qbase_file_path, (Stream)null, class_name, user_code, family_id, product_id, (Stream)null, 0, null);
+            AddDeviceToMagiCADProject(qbase_file_path, null, class_name, user_code, family_id, product_id, null, 0, null);
         }
 
         public static void AddDeviceToMagiCADProject(Stream qbase_stream,
@@ -203,7 +203,7 @@ namespace Welvidor.PluginService
                                                      string product_id)
         {
 
-            AddDeviceToMagiCADProject(null, qbase_stream, class_name, user_code, family_id, product_id, (Stream)null, 0, null);
+            AddDeviceToMagiCADProject(null, qbase_stream, class_name, user_code, family_id, product_id, null, 0, null);
         }
 
         public static void AddDeviceToMagiCADProject(string qbase_file_path, 
@@ -216,7 +216,7 @@ namespace Welvidor.PluginService
                                                      string symbol_scaling_method)
         {
 
-            AddDeviceToMagiCADProject(qbase_file_path, (Stream)null, class_name, user_code, family_id, product_id, symbol_gm_model_stream, symbol_length, symbol_scaling_method);
+            AddDeviceToMagiCADProject(qbase_file_path, null, class_name, user_code, family_id, product_id, symbol_gm_model_stream, symbol_length, symbol_scaling_method);
         }
 
         public static void AddDeviceToMagiCADProject(Stream qbase_stream, 
@@ -320,7 +320,7 @@ namespace Welvidor.PluginService
                                                             string class_name,
                                                             string serie_id)
         {
-            AddDuctPipeSerieToMagiCADProject(qbase_file_path, (Stream)null, class_name, serie_id);
+            AddDuctPipeSerieToMagiCADProject(qbase_file_path, null, class_name, serie_id);
         }
 
         public static void AddDuctPipeSerieToMagiCADProject(Stream qbase_stream, 

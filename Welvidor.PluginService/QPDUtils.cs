@@ -20,13 +20,11 @@ namespace Welvidor.PluginService
 
             try
             {
-                var temp = QpdServerID.Substring(QpdServerID.LastIndexOf(";") + 1);//last thing
-                ProductID = temp;
+                ProductID = QpdServerID.Substring(QpdServerID.LastIndexOf(";") + 1);//last thing
 
                 QpdServerID = QpdServerID.Remove(QpdServerID.LastIndexOf(";"));
 
-                temp = QpdServerID.Substring(QpdServerID.LastIndexOf(";") + 1);//last thing
-                FamilyID = temp;
+                FamilyID = QpdServerID.Substring(QpdServerID.LastIndexOf(";") + 1);//last thing
             }
             catch (Exception)
             {

@@ -138,12 +138,9 @@ namespace Welvidor.PluginService
 
             var selectionSetList = autocadUtils.GetSelectionSet();
 
-            foreach (dynamic item in selectionSetList)
+            foreach (dynamic AcadObject in selectionSetList)
             {
-                dynamic AcadObject = item;
-
-                string data = null;
-                data = autocadUtils.GetXData(AcadObject, m_ApplicationName, "ExpData");
+                string data = autocadUtils.GetXData(AcadObject, m_ApplicationName, "ExpData");
                 Log.InfoFormat("QpdService::ImportQpdProductsFromAutocad(): GetXData for object '{0}' = '{1}'", AcadObject.ObjectID, data);
 
 
@@ -152,13 +149,10 @@ namespace Welvidor.PluginService
                 {
                     var product = Serializer.DeSerialize(data);
 
-                    var location = new double[3];
-                    location = AcadObject.InsertionPoint;
-                    Point3D p = new Point3D(location[0], location[1], location[2]);
-                    product.Position = p;
+                    double[] location = AcadObject.InsertionPoint;
+                    product.Position = new Point3D(location[0], location[1], location[2]);
 
-                    var normal = new double[3];
-                    normal = AcadObject.Normal;
+                    double[] normal = AcadObject.Normal;
                     var vNormal = new Vector3D(normal[0], normal[1], normal[2]);
                     product.Normal = vNormal;
                     Vector3D axisOfRotation = vNormal;
