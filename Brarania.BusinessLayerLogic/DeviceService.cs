@@ -26,8 +26,8 @@ namespace Brarania.BusinessLayerLogic
         public DeviceService(IErrorHandler errHandler)
         {
             m_ErrorHandler = errHandler;
-            QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
-                    "MagiCAD plugin for BraraniaTemps");
+            QpdServiceImpl = new QpdService(m_ErrorHandler, AppConstants.Manufacturer, AppConstants.ApplicationName,
+                    AppDirectories.tempFolder);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace Brarania.BusinessLayerLogic
         /// </summary>
         private List<ProductItem> GetallDeviceQpdFamilies(eAirSide airside)
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
 
             // Any airside other than Supply falls to the extract device class.
             partClassId neededPartClassID = 
@@ -82,13 +82,13 @@ namespace Brarania.BusinessLayerLogic
         /// </summary>
         public List<ProductSize> GetAllQpdProductSizes(string pFamilyId)
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
             return qpdMan.GetProductSizes(pFamilyId);
         }
 
         public void GetQAttribute(DeviceInfo device, string desc)
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
             qpdMan.GetQattribute(device.QpdServerID, device.ProductCode, desc);
         }
     }

@@ -24,8 +24,8 @@ namespace Brarania.BusinessLayerLogic
         public HoodService(IErrorHandler errHandler)
         {
             m_ErrorHandler = errHandler;
-            QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
-                    "MagiCAD plugin for BraraniaTemps");
+            QpdServiceImpl = new QpdService(m_ErrorHandler, AppConstants.Manufacturer, AppConstants.ApplicationName,
+                    AppDirectories.tempFolder);
             
         }
 
@@ -43,7 +43,7 @@ namespace Brarania.BusinessLayerLogic
         /// </summary>
         public List<ProductSize> GetAllHoodProductSizes()
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
             // Families need both part class pcdOtherPart and a product code containing "HOOD". The
             // match is case-sensitive.
             var allHoods = qpdMan.GetProductFamilies(citem => citem.PartClassID == partClassId.pcdOtherPart,

@@ -25,8 +25,8 @@ namespace Brarania.BusinessLayerLogic
         public LightService(IErrorHandler errHandler)
         {
             m_ErrorHandler = errHandler;
-            QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
-                    "MagiCAD plugin for BraraniaTemps");
+            QpdServiceImpl = new QpdService(m_ErrorHandler, AppConstants.Manufacturer, AppConstants.ApplicationName,
+                    AppDirectories.tempFolder);
         }
         
 		/// <summary>
@@ -42,7 +42,7 @@ namespace Brarania.BusinessLayerLogic
 		/// </summary>
         public List<ProductSize> GetAllLightProductSizes()
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
 
             // The category filter requires Type ProductClass before casting to ProductCategory. The
             // family filter uses a direct cast, which throws for an item of another type. Both
@@ -62,7 +62,7 @@ namespace Brarania.BusinessLayerLogic
 
         public void GetQAttribute(Light light)
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
             // The result of this call is discarded.
             qpdMan.GetQattribute(light.QpdServerID, light.ProductCode, "Dimensions");
         }

@@ -37,8 +37,8 @@ namespace Brarania.BusinessLayerLogic
 		public ProductPackageService(IErrorHandler errHandler)
 		{
 			m_ErrorHandler = errHandler;
-            m_QpdServiceImpl = new QpdService(m_ErrorHandler, "Brarania", "MagiCAD plugin for Brarania",
-                "MagiCAD plugin for BraraniaTemps");
+            m_QpdServiceImpl = new QpdService(m_ErrorHandler, AppConstants.Manufacturer, AppConstants.ApplicationName,
+                AppDirectories.tempFolder);
 
 		}
 		

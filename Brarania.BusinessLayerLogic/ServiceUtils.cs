@@ -11,13 +11,13 @@ namespace Brarania.BusinessLayerLogic
         
         public void GetPicture<T>(T product, bool showDimLines, bool GetAsMemoryStream = true) where T : QPDProduct
         {
-            var qpdMan = new QpdProductManager("Brarania");
+            var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
 
             // When GetAsMemoryStream is false, nothing is fetched and product.Image is left
             // unchanged.
             if (GetAsMemoryStream)
             {
-                product.Image = qpdMan.GetPictureAsMemoryStream(product.QpdServerID, "MagiCAD plugin for BraraniaTemps",
+                product.Image = qpdMan.GetPictureAsMemoryStream(product.QpdServerID, AppDirectories.tempFolder,
                                 product.GenerateQPDParams(), showDimLines);
             }
         }
