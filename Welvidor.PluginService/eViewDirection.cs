@@ -1,9 +1,3 @@
-using log4net;
-using Welvidor;
-using Welvidor.GlobalEntities;
-using System.Security.Cryptography;
-using System.Windows;
-
 namespace Welvidor.PluginService
 {
     /// <summary>
