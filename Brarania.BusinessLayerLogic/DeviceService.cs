@@ -36,7 +36,7 @@ namespace Brarania.BusinessLayerLogic
         public List<DeviceInfo> GetAllDeviceFamilies(eAirSide airside)
         {
             var ret =  QpdServiceImpl.GetAllOfType<DeviceInfo, ProductItem>(
-                 GetallDeviceQpdFamilies(airside),
+                 GetAllDeviceQpdFamilies(airside),
                  m_skipAccessories: false);
 
             // Airside is not supplied by the QPD data, so it is stamped onto every family from the
@@ -58,7 +58,7 @@ namespace Brarania.BusinessLayerLogic
         /// <summary>
         /// Calls the qpd server for all available device families from QPD datbase. This method returns qpd classes
         /// </summary>
-        private List<ProductItem> GetallDeviceQpdFamilies(eAirSide airside)
+        private List<ProductItem> GetAllDeviceQpdFamilies(eAirSide airside)
         {
             var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
 

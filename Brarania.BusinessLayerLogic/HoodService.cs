@@ -62,7 +62,7 @@ namespace Brarania.BusinessLayerLogic
         /// <summary>
         /// Returns the materials available for a hood
         /// </summary>
-        public List<Material> GetlAllMaterials(string hoodPCode)
+        public List<Material> GetAllMaterials(string hoodPCode)
         {
             // Null or empty product codes get an empty list. Any other code gets the same fixed
             // two materials, whatever the hood.

@@ -57,7 +57,7 @@ namespace Brarania.BusinessLayerLogic
 			    // backToMainThread is passed through so the import can marshal work back to the
 			    // scheduler the caller supplied.
 			    m_Package.products = m_QpdServiceImpl.ImportQpdProductsFromAutocad<QPDProduct>(
-			        new BraraniaSelializer<QPDProduct>(), backToMainThread);
+			        new BraraniaSerializer<QPDProduct>(), backToMainThread);
 			   
 
 
@@ -89,7 +89,7 @@ namespace Brarania.BusinessLayerLogic
 				// failure leaves any existing file untouched.
 				foreach (var Product in package.products)
 				{
-					var serializer = new BraraniaSelializer<QPDProduct>();
+					var serializer = new BraraniaSerializer<QPDProduct>();
 					
 
 
@@ -139,7 +139,7 @@ namespace Brarania.BusinessLayerLogic
 				using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
 				{
 
-					var serializer = new BraraniaSelializer<QPDProduct>();
+					var serializer = new BraraniaSerializer<QPDProduct>();
 
 					StreamReader sr = new StreamReader(fs);
 					// A missing or malformed first line throws here, and the exception is caught

@@ -150,7 +150,7 @@ namespace Welvidor.AutoCADImpl
 		/// <summary>
 		/// The newest block reference of that name in model space, or null.
 		/// </summary>
-		public dynamic GetBlockReferneceObject(string name)
+		public dynamic GetBlockReferenceObject(string name)
 		{
 			dynamic newest = null;
 			foreach (dynamic entity in acad.ActiveDocument.ModelSpace)

@@ -27,7 +27,7 @@ namespace Welvidor.PluginService
         /// Finds a block reference by block name; QpdService passes the DXF file name without
         /// extension.
         /// </summary>
-        dynamic GetBlockReferneceObject(string name);
+        dynamic GetBlockReferenceObject(string name);
 
         string GetAutoCADVersion();
     }

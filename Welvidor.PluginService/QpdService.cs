@@ -105,7 +105,7 @@ namespace Welvidor.PluginService
 
                         //HACK: We are using block name as inserted object id -> Melko ok, mutta ei voi useatase son vaikka samalla nimellä
                         //      Blokin nimen querayksen pitäisi korvata se, että exporttaa suoraan lisätyn blokin
-                        dynamic BlockObject = autocadUtils.GetBlockReferneceObject(Path.GetFileNameWithoutExtension(dxfFile));
+                        dynamic BlockObject = autocadUtils.GetBlockReferenceObject(Path.GetFileNameWithoutExtension(dxfFile));
 
 
                         var serialized = Serializer.Serialize(obj as U);

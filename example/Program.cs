@@ -36,7 +36,7 @@ namespace Example
                 return;
             }
 
-            foreach (var material in hoodService.GetlAllMaterials(hoods[0].ProductCode))
+            foreach (var material in hoodService.GetAllMaterials(hoods[0].ProductCode))
             {
                 Console.WriteLine("Material {0}: {1}", material.ID, material.MaterialUIstring);
             }

@@ -39,12 +39,12 @@ namespace Tests
         }
 
         [Fact]
-        public void GetlAllMaterials_GivesNoneForAnEmptyCodeAndTwoForAHood()
+        public void GetAllMaterials_GivesNoneForAnEmptyCodeAndTwoForAHood()
         {
             var service = new HoodService(null);
 
-            Assert.Empty(service.GetlAllMaterials(""));
-            Assert.Equal(new uint[] { 1, 2 }, service.GetlAllMaterials("KH").Select(m => m.ID));
+            Assert.Empty(service.GetAllMaterials(""));
+            Assert.Equal(new uint[] { 1, 2 }, service.GetAllMaterials("KH").Select(m => m.ID));
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace Brarania.BusinessLayerLogic
 	/// Host application (runner) implements serializer class that inherit this interface and use implementations.
 	/// 
 	/// </summary>
-	public class BraraniaSelializer<T>: ISerializer<T>
+	public class BraraniaSerializer<T>: ISerializer<T>
 	{
         /// <summary>
         /// Header written before the JSON payload, so a serialized line looks like
