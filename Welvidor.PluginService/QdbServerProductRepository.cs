@@ -21,12 +21,12 @@ namespace Welvidor.PluginService
         /// <summary>
         /// Only the static Initialize is used; this instance field itself is never read.
         /// </summary>
-        private readonly QdpServerInitializer init = new QdpServerInitializer();
+        private readonly QpdServerInitializer init = new QpdServerInitializer();
         public QdbServerProductRepository(string DatabaseDirectoryPath)
         {
             // Initialization runs once per process. Later constructors return early once QpdSrv
             // reports that it is initialized.
-            QdpServerInitializer.Initialize(DatabaseDirectoryPath);
+            QpdServerInitializer.Initialize(DatabaseDirectoryPath);
         }
 
         public ProductManufacturer CurrentManufacturer { get; set; }
@@ -53,7 +53,7 @@ namespace Welvidor.PluginService
         /// <returns>All sizes under current family.</returns>
         public IEnumerable<ProductSize> GetSizeNodes(ProductFamily family)
         {
-            CProductSearch productSearch = QdpServerProductSearch.Create();
+            CProductSearch productSearch = QpdServerProductSearch.Create();
             var item = new CProductSearchItem { id = family.ID };
             CProductSearchItem[] items = null;
             // When getSizeNodesOf leaves items null, the foreach below throws a
@@ -109,7 +109,7 @@ namespace Welvidor.PluginService
 
 
             //search MagiQccess product from database
-            CProductSearch productSearch = QdpServerProductSearch.Create();
+            CProductSearch productSearch = QpdServerProductSearch.Create();
             CProductSearchItem resultNode = new CProductSearchItem
             {
                 id = pid
@@ -151,7 +151,7 @@ namespace Welvidor.PluginService
 
         public string GetQModelParameters(string pid)
         {
-            // Built directly rather than through QdpServerProductSearch.Create, so the data
+            // Built directly rather than through QpdServerProductSearch.Create, so the data
             // source, language and part class set there are not applied.
             CProductSearch productSearch = new CProductSearch();
             CProductSearchItem resultNode = new CProductSearchItem
@@ -221,7 +221,7 @@ namespace Welvidor.PluginService
         {
             get
             {
-                CProductSearch productSearch = QdpServerProductSearch.Create();
+                CProductSearch productSearch = QpdServerProductSearch.Create();
                 // Recursion stops at database nodes. Manufacturers are those nodes, deduplicated
                 // by description, with the first id kept for each name. The query is deferred and
                 // runs against the database each time it is enumerated.
@@ -254,7 +254,7 @@ namespace Welvidor.PluginService
         private List<ProductItem> LoadProductTree()
         {
             List<ProductItem> topCategories = new List<ProductItem>();
-            CProductSearch productSearch = QdpServerProductSearch.Create();
+            CProductSearch productSearch = QpdServerProductSearch.Create();
             foreach (var node in TopLevelNodes(productSearch))
             {
                 ProductItem category = LoadProductData(node, productSearch, CurrentManufacturer);

@@ -76,7 +76,7 @@ namespace Tests
         [Fact]
         public void ExportProductFamily_WritesTheFamilyInsideItsAncestors()
         {
-            var exporter = new QdpServerProductExporter(catalogue.DatabaseDirectory);
+            var exporter = new QpdServerProductExporter(catalogue.DatabaseDirectory);
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) + Path.DirectorySeparatorChar;
             Directory.CreateDirectory(folder);
 

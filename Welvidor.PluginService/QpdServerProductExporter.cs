@@ -7,14 +7,14 @@ namespace Welvidor.PluginService
     /// <summary>
     /// Exports Qdb items
     /// </summary>
-    public class QdpServerProductExporter : IProductExporter
+    public class QpdServerProductExporter : IProductExporter
     {
         private static object thisLock = new object();
         private readonly string fileType = ".qpd";
 
-        public QdpServerProductExporter(string DatabaseDirectoryPath)
+        public QpdServerProductExporter(string DatabaseDirectoryPath)
         {
-            QdpServerInitializer.Initialize(DatabaseDirectoryPath);
+            QpdServerInitializer.Initialize(DatabaseDirectoryPath);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Welvidor.PluginService
             // The static lock serializes exports across all exporter instances.
             lock (thisLock)
             {
-                CProductSearch productSearch = QdpServerProductSearch.Create();
+                CProductSearch productSearch = QpdServerProductSearch.Create();
                 CProductSearchItem resultNode = new CProductSearchItem
                 {
                     id = ExportedItem.ID

@@ -12,9 +12,9 @@ namespace Welvidor.PluginService
     /// To prevent mulitple initialization thread-safe-lock is used.
     /// Thread-safe-lock is not mandantory, since subsequent provider initialization won't cause QPD to be initialized.
     /// </summary>
-    class QdpServerInitializer
+    class QpdServerInitializer
     {
-        private static readonly ILog Log = LogManager.GetLogger(typeof(QdpServerInitializer));
+        private static readonly ILog Log = LogManager.GetLogger(typeof(QpdServerInitializer));
 
         //This ensures that no other thread tries to modify database while another thread is updating database.
         private static object thisLock = new object();

@@ -2,7 +2,7 @@ using MagiQpdSrv;
 
 namespace Welvidor.PluginService
 {
-    class QdpServerProductSearch
+    class QpdServerProductSearch
     {
         /// <summary>
         /// Shared setup: model data source, English descriptions, and a start from the discipline
