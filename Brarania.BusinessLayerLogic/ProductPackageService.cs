@@ -19,8 +19,6 @@ namespace Brarania.BusinessLayerLogic
         /// </summary>
 		public IErrorHandler m_ErrorHandler;
 		
-
-
         /// <summary>
         /// QPD service that contacts implementation and through that server
         /// </summary>
@@ -30,7 +28,6 @@ namespace Brarania.BusinessLayerLogic
 		/// </summary>
 		public ProductPackage m_Package;
 		
-
         /// <summary>
         /// Consutrctor of the service
         /// </summary>
@@ -59,8 +56,6 @@ namespace Brarania.BusinessLayerLogic
 			    m_Package.products = m_QpdServiceImpl.ImportQpdProductsFromAutocad<QPDProduct>(
 			        new BraraniaSerializer<QPDProduct>(), backToMainThread);
 			   
-
-
                 Log.InfoFormat(@"ProductPackageService::ImportObjectsFromCAD(): {0} objects imported from ACAD", m_Package.products.Count);
 			}
 			catch (Exception E)
@@ -73,7 +68,6 @@ namespace Brarania.BusinessLayerLogic
 			}
 
 			return m_Package;
-
 
 		}
 
@@ -91,11 +85,8 @@ namespace Brarania.BusinessLayerLogic
 				{
 					var serializer = new BraraniaSerializer<QPDProduct>();
 					
-
-
 					objFileStrs.Add(serializer.Serialize(Product));
 				}
-
 
 				// FileMode.Create truncates an existing file.
 				using (FileStream fs = File.Open(filePath, FileMode.Create))
@@ -169,18 +160,11 @@ namespace Brarania.BusinessLayerLogic
                     m_ErrorHandler.AddError(new Exception(string.Format(@"ProductPackageService::GetPackageFromFile(): {0} objects loaded from the file {1}", package.products.Count, filePath)));
                 }
 
-
-			
-
-				
-			
-
 			}
 			catch (Exception E)
 			{
                 m_ErrorHandler.AddError(E);
 				
-
 			}
 			// On failure, the products read so far are still returned, along with any ProductCode.
 			return package;
@@ -189,6 +173,5 @@ namespace Brarania.BusinessLayerLogic
         
 		private static readonly ILog Log = log4net.LogManager.GetLogger(typeof(ProductPackageService));
 
-			
 	}
 }
