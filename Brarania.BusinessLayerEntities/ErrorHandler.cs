@@ -10,7 +10,7 @@ namespace Brarania.BusinessLayerEntities
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(ErrorHandler));
 
-        private static object lockker = new object();
+        private static object locker = new object();
         private List<Exception> Errors = new List<Exception>();
 
         public void ShowErrorToUser(Exception error)
@@ -35,7 +35,7 @@ namespace Brarania.BusinessLayerEntities
 
             if (ShowErrorOnAdding())
             {
-                lock (lockker)
+                lock (locker)
                 {
                     // Iterating over a copy lets Errors shrink while the loop runs.
                     List<Exception> errorCopy = Errors.DeepClone();

@@ -16,7 +16,7 @@ namespace Welvidor.PluginService
     /// </summary>
     public class QpdService
     {
-        static object lockker = new object();
+        static object locker = new object();
         IErrorHandler m_ErrorHandler;
         readonly string m_ManufacturerID;
         readonly string m_ApplicationName;
@@ -56,10 +56,9 @@ namespace Welvidor.PluginService
 
             var ProdManager = new QpdProductManager(m_ManufacturerID);
 
-            T source;
             foreach (var item in QpdProducts)
             {
-                source = new T();
+                var source = new T();
                 source.QpdServerID = item.ID;
                 source.ProductCode = item.ProductCode;
                 source.QpdClassId = default(partClassId).ToString();
