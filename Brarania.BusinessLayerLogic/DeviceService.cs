@@ -65,9 +65,7 @@ namespace Brarania.BusinessLayerLogic
             // Any airside other than Supply falls to the extract device class.
             partClassId neededPartClassID = 
                                         airside == eAirSide.Supply ? partClassId.pcdAirSupplyDevice : partClassId.pcdAirExctractDevice;
-            // The "as" cast yields null for a category of another type, and reading PartClassID on
-            // it then throws.
-            var ret = qpdMan.GetProductFamilies(cat => (cat as ProductCategory).PartClassID ==
+            var ret = qpdMan.GetProductFamilies(cat => cat.PartClassID ==
                                                        neededPartClassID);
 
             // Removes every family whose ID contains this literal text, compared exactly. The *

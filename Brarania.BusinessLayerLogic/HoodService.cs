@@ -47,7 +47,7 @@ namespace Brarania.BusinessLayerLogic
             // Families need both part class pcdOtherPart and a product code containing "HOOD". The
             // match is case-sensitive.
             var allHoods = qpdMan.GetProductFamilies(citem => citem.PartClassID == partClassId.pcdOtherPart,
-                fitem => (fitem as ProductFamily).ProductCode.Contains("HOOD"));
+                fitem => fitem.ProductCode.Contains("HOOD"));
             var qPdProductSizes = new List<ProductSize>();
             foreach (var hoodFamily in allHoods)
             {

@@ -44,11 +44,10 @@ namespace Brarania.BusinessLayerLogic
         {
             var qpdMan = new QpdProductManager(AppConstants.Manufacturer);
 
-            // The category filter requires Type ProductClass before casting to ProductCategory. The
-            // family filter uses a direct cast, which throws for an item of another type. Both
+            // The category filter requires Type ProductClass before casting to ProductCategory. Both
             // text matches are case-sensitive.
             var allLight = qpdMan.GetProductFamilies(e => e.Type == ItemType.ProductClass && (e as ProductCategory).Description.Contains("Luminaire"),
-                e => ((ProductFamily) e).ProductCode.Contains("Lamp"));
+                e => e.ProductCode.Contains("Lamp"));
 
             var qPdProductSizes = new List<ProductSize>();
             foreach (var lightFamily in allLight)

@@ -320,7 +320,7 @@ namespace Welvidor.PluginService
                 // Purpose of loading the tree into memory is to simplify querying.
                 // Allowing empty Categories does nobody good.
 
-                bool hasFamilies = subCategories.GetDescendants(item => item is ProductCategory ? (item as ProductCategory).SubProductItems : null)
+                bool hasFamilies = subCategories.GetDescendants(item => item is ProductCategory ? item.SubProductItems : null)
                     .Any(item => item is ProductFamily);
                 if (!hasFamilies)
                 {
