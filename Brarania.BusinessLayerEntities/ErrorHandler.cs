@@ -45,9 +45,9 @@ namespace Brarania.BusinessLayerEntities
                         if (err.Message != string.Empty && err is CustomException)
                         {
                             MessageBox.Show(err.Message, AppConstants.ApplicationName);
-                            Errors.RemoveAt(0);
                         }
-                        else if (Errors.Count > 0)
+
+                        if (Errors.Count > 0)
                         {
                             Errors.RemoveAt(0);
                         }
