@@ -40,14 +40,12 @@ namespace Welvidor.PluginService
                     }
                     catch (Exception)
                     {
-                        // A failed ping drops the instance and reconnects at once. The lock is
-                        // re-entrant, so the recursive call does not deadlock.
+                        // A failed ping drops the instance too.
                         INSTANCE = null;
-        
-                        // Hae itse MagiCOM uudelleen ajamalla GetInstance
-                        INSTANCE = GetInstance();
                     }
 
+                    // Hae itse MagiCOM uudelleen ajamalla GetInstance. The lock is re-entrant, so
+                    // the recursive call does not deadlock.
                     if (INSTANCE == null)
                         INSTANCE = GetInstance();
                 }
